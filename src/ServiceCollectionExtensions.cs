@@ -1,6 +1,8 @@
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using GALREVAN.FileManagementService.Business;
+using GALREVAN.FileManagementService.ImageThumbnailGenerator.FakeRemoveSoon;
+using GALREVAN.FileManagementService.ImageThumbnailGenerator.Implement;
 using GALREVAN.Framework.Images;
 
 namespace GALREVAN.FileManagementService.ImageThumbnailGenerator
@@ -49,6 +51,8 @@ namespace GALREVAN.FileManagementService.ImageThumbnailGenerator
             }
 
             services.AddSingleton(thumbnailConfiguration);
+            services.AddSingleton<INodeImageThumbnailProcessor, NodeImageThumbnailProcessor>();
+            services.AddSingleton<IFileUploadAfterSaveInterceptor, ImageThumbnailGeneratorInterceptor>();
 
             return services;
         }

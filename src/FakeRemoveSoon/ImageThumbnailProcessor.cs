@@ -120,6 +120,7 @@ namespace GALREVAN.FileManagementService.ImageThumbnailGenerator.FakeRemoveSoon
                 Quality = profile.ImageQuality
             };
 
+            Directory.CreateDirectory(outputPath);
             // An existing file with the same name in the output folder is overwritten.
             await output.SaveAsync(outputPathWithFileName, jpegEncoder);
 

@@ -2,6 +2,7 @@ using Microsoft.Extensions.Logging;
 using GALREVAN.FileManagementService.Business;
 using GALREVAN.FileManagementService.Common;
 using GALREVAN.FileManagementService.Entities;
+using GALREVAN.FileManagementService.ImageThumbnailGenerator.FakeRemoveSoon;
 using GALREVAN.Framework.Images;
 
 namespace GALREVAN.FileManagementService.ImageThumbnailGenerator.Implement
@@ -31,7 +32,7 @@ namespace GALREVAN.FileManagementService.ImageThumbnailGenerator.Implement
 
         public virtual async Task<string> GenerateThumbnailAsync(string imgUrl, ThumbnailProfile thumbnailProfile)
         {
-            var thumbnailPath = BuildThumbnailPath(imgUrl);
+            var thumbnailPath = Path.Combine(_thumbnailConfiguration.OutputFolder, BuildThumbnailPath(imgUrl));
             return await _imageThumbnailProcessor.GenerateThumbnailAsync(imgUrl, thumbnailProfile, thumbnailPath);
         }
 
