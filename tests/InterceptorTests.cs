@@ -2,6 +2,7 @@ using Microsoft.Extensions.DependencyInjection;
 using GALREVAN.FileManagementService.Business;
 using GALREVAN.FileManagementService.Entities;
 using GALREVAN.Framework.Business;
+using GALREVAN.Framework.Images;
 
 namespace GALREVAN.FileManagementService.ImageThumbnailGenerator.Tests
 {
@@ -33,6 +34,33 @@ namespace GALREVAN.FileManagementService.ImageThumbnailGenerator.Tests
             await interceptor.Intercept(Upload(asks), image, new RequestUser());
             Assert.Equal("300x200", Module.Size(Path.Combine(storage, "app", "cat_xs.png")));
             Assert.Equal("540x360", Module.Size(Path.Combine(storage, "app", "cat_sm.png")));
+        }
+
+        [Fact]
+        public async Task Intercept_WithoutFilePath_DownloadsImageUrlIntoOutputFolder_AndSkipsWhenThereIsNoUrl()
+        {
+            var storage = Directory.CreateTempSubdirectory().FullName + "/";
+            Module.MakeImage(Path.Combine(storage, "app", "2024", "cat.png"), 900, 600);
+            var applicationId = Guid.NewGuid();
+            using var server = new ImageServer(storage);
+            using var provider = Module.Build(storage, server.Url, new() { [$"{applicationId}:GenerateThumbnailImage"] = "true" });
+            var interceptor = provider.GetRequiredService<IFileUploadAfterSaveInterceptor>();
+            var outputFolder = provider.GetRequiredService<ThumbnailConfiguration>().OutputFolder;
+            FileEntity Upload(string imageUrl) => new()
+            {
+                ApplicationId = applicationId,
+                Name = "cat.png",
+                Type = "ImageFile",
+                ImageUrl = imageUrl,
+                FileMetadataObject = new FileMetadata()
+            };
+
+            await interceptor.Intercept(Upload(null), null, new RequestUser());
+            Assert.False(Directory.Exists(outputFolder));
+
+            await interceptor.Intercept(Upload(server.Url + "app/2024/cat.png"), null, new RequestUser());
+            Assert.Equal(new[] { "cat_sm.png", "cat_xs.png" },
+                Directory.GetFiles(Path.Combine(outputFolder, "app", "2024")).Select(Path.GetFileName).Order());
         }
     }
 }
