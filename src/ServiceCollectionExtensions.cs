@@ -21,13 +21,13 @@ namespace GALREVAN.FileManagementService.ImageThumbnailGenerator
 
             if (thumbnailConfiguration == null)
             {
-                // The fallback needs a "FileSettings" section; without one, StoragePath is read
-                // from null and this throws at startup.
+                // Without a "FileSettings" section there is no StoragePath, and OutputFolder is
+                // "\thumbnails2".
                 var fileSettings = configuration.GetSection("FileSettings").Get<FileSettings>();
 
                 thumbnailConfiguration = new ThumbnailConfiguration
                 {
-                    OutputFolder = $"{fileSettings.StoragePath}\\thumbnails2",
+                    OutputFolder = $"{fileSettings?.StoragePath}\\thumbnails2",
                     Profiles = new List<ThumbnailProfile>
                     {
                         new ThumbnailProfile

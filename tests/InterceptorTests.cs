@@ -37,22 +37,23 @@ namespace GALREVAN.FileManagementService.ImageThumbnailGenerator.Tests
         }
 
         [Fact]
-        public async Task Intercept_WithoutFilePath_DownloadsImageUrlIntoOutputFolder_AndSkipsWhenThereIsNoUrl()
+        public async Task Intercept_WithoutAReadableStoredFile_DownloadsImageUrlIntoOutputFolder_AndSkipsWhenThereIsNoUrl()
         {
             var storage = Directory.CreateTempSubdirectory().FullName + "/";
             Module.MakeImage(Path.Combine(storage, "app", "2024", "cat.png"), 900, 600);
+            Module.MakeImage(Path.Combine(storage, "app", "2024", "dog.png"), 900, 600);
             var applicationId = Guid.NewGuid();
             using var server = new ImageServer(storage);
             using var provider = Module.Build(storage, server.Url, new() { [$"{applicationId}:GenerateThumbnailImage"] = "true" });
             var interceptor = provider.GetRequiredService<IFileUploadAfterSaveInterceptor>();
             var outputFolder = provider.GetRequiredService<ThumbnailConfiguration>().OutputFolder;
-            FileEntity Upload(string imageUrl) => new()
+            FileEntity Upload(string imageUrl, string filePath = null) => new()
             {
                 ApplicationId = applicationId,
                 Name = "cat.png",
                 Type = "ImageFile",
                 ImageUrl = imageUrl,
-                FileMetadataObject = new FileMetadata()
+                FileMetadataObject = new FileMetadata { FilePath = filePath }
             };
 
             await interceptor.Intercept(Upload(null), null, new RequestUser());
@@ -61,6 +62,9 @@ namespace GALREVAN.FileManagementService.ImageThumbnailGenerator.Tests
             await interceptor.Intercept(Upload(server.Url + "app/2024/cat.png"), null, new RequestUser());
             Assert.Equal(new[] { "cat_sm.png", "cat_xs.png" },
                 Directory.GetFiles(Path.Combine(outputFolder, "app", "2024")).Select(Path.GetFileName).Order());
+
+            await interceptor.Intercept(Upload(server.Url + "app/2024/dog.png", storage + "app/2024/gone.png"), null, new RequestUser());
+            Assert.True(File.Exists(Path.Combine(outputFolder, "app", "2024", "dog_xs.png")));
         }
     }
 }

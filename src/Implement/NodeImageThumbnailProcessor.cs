@@ -82,8 +82,8 @@ namespace GALREVAN.FileManagementService.ImageThumbnailGenerator.Implement
 
             try
             {
-                // Returns an empty list when the metadata has no file path; exceptions are logged,
-                // not rethrown.
+                // Returns an empty list when the metadata has no file path; exceptions are logged
+                // and rethrown, so that the caller can retry from the image URL.
                 if (!string.IsNullOrEmpty(fileMetadata.FilePath))
                 {
                     return await _imageThumbnailProcessor.GenerateThumbnailsFromPathAsync(fileMetadata.FilePath, thumbnailPath);
@@ -92,6 +92,7 @@ namespace GALREVAN.FileManagementService.ImageThumbnailGenerator.Implement
             catch (Exception ex)
             {
                 _logger.LogError(ex, $"Cannot generate thumb image using image path {fileMetadata.FilePath}.");
+                throw;
             }
             return new List<string>();
         }
