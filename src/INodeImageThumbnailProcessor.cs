@@ -14,7 +14,7 @@ namespace GALREVAN.FileManagementService.ImageThumbnailGenerator
         /// </summary>
         Task<List<string>> GenerateThumbnailAsync(string imgUrl);
 
-        Task<List<string>> GenerateThumbnailsAsync(List<string> imgUrl);
+        Task<List<string>> GenerateThumbnailsAsync(List<string> imgUrls);
 
         Task<List<string>> GenerateThumbnailAsync(FileEntity fileInfo);
 

@@ -55,7 +55,7 @@ namespace GALREVAN.FileManagementService.ImageThumbnailGenerator.Implement
             var thumbnailPath = BuildThumbnailPath(imgUrl);
             // The relative directory of the image is nested under OutputFolder, e.g. "a/b/x.jpg"
             // gives OutputFolder/a/b.
-            var outPutFolder = Path.Combine(_thumbnailConfiguration.OutputFolder, thumbnailPath);
+            var outputFolder = Path.Combine(_thumbnailConfiguration.OutputFolder, thumbnailPath);
 
             try
             {
@@ -65,7 +65,7 @@ namespace GALREVAN.FileManagementService.ImageThumbnailGenerator.Implement
                 {
                     _logger.LogInformation($"Generating thumbnail for {imgUrl}.");
 
-                    return await _imageThumbnailProcessor.GenerateThumbnailsAsync(imgUrl, outPutFolder);
+                    return await _imageThumbnailProcessor.GenerateThumbnailsAsync(imgUrl, outputFolder);
                 }
             }
             catch (Exception ex)
@@ -120,9 +120,9 @@ namespace GALREVAN.FileManagementService.ImageThumbnailGenerator.Implement
         public virtual string GetThumbnailUrl(string imageUrl, ThumbnailProfile thumbnailProfile)
         {
             var thumbnailPath = BuildThumbnailPath(imageUrl);
-            var tbFile = _imageThumbnailProcessor.BuildThumbnailFileName(imageUrl, thumbnailProfile);
+            var thumbnailFileName = _imageThumbnailProcessor.BuildThumbnailFileName(imageUrl, thumbnailProfile);
             // Joins StorageUrl, the image's relative directory and the profile-specific file name.
-            return Path.Combine(_fileSettings.StorageUrl, Path.Combine(thumbnailPath, tbFile));
+            return Path.Combine(_fileSettings.StorageUrl, Path.Combine(thumbnailPath, thumbnailFileName));
         }
 
         public virtual string BuildThumbnailPath(string imgUrl)
