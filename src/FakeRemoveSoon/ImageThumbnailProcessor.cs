@@ -49,8 +49,7 @@ namespace GALREVAN.FileManagementService.ImageThumbnailGenerator.FakeRemoveSoon
             // and nothing is written.
             foreach (var profile in _configuration.Profiles)
             {
-                var thumbnailUrl = await GenerateThumbnailAsync(image, imageUrl, profile, outputPath);
-                result.Add(thumbnailUrl);
+                result.Add(await GenerateThumbnailAsync(image, imageUrl, profile, outputPath));
             }
 
             return result;
@@ -85,8 +84,7 @@ namespace GALREVAN.FileManagementService.ImageThumbnailGenerator.FakeRemoveSoon
 
             foreach (var profile in _configuration.Profiles)
             {
-                var thumbnailUrl = await GenerateThumbnailAsync(image, imagePath, profile, outputPath);
-                result.Add(thumbnailUrl);
+                result.Add(await GenerateThumbnailAsync(image, imagePath, profile, outputPath));
             }
 
             return result;
@@ -141,9 +139,7 @@ namespace GALREVAN.FileManagementService.ImageThumbnailGenerator.FakeRemoveSoon
         /// </summary>
         public virtual string BuildThumbnailFileName(string imageUrlOrPath, ThumbnailProfile profile, string extension)
         {
-            var outputFileName = $"{Path.GetFileNameWithoutExtension(imageUrlOrPath)}_{profile.Name}{extension}";
-
-            return outputFileName;
+            return $"{Path.GetFileNameWithoutExtension(imageUrlOrPath)}_{profile.Name}{extension}";
         }
     }
 }
